@@ -1320,7 +1320,7 @@ namespace fs_tracker_neo
                 DiagLog.Write("hesap: cihaz anahtari sonunda cozuldu");
                 _credentialWarned = false;
             }
-            _uploader = new FlightUploader("https://api.flightlog.example", token);
+            _uploader = new FlightUploader(Program.ServerUrl, token);
             // Sender.Changed may fire off the UI thread, so the account UI update is posted back
             // through BeginInvoke.
             _uploader.Sender.Changed += delegate
@@ -1490,7 +1490,7 @@ namespace fs_tracker_neo
         private async void StartUpdateCheck()
         {
             _lastUpdateCheckUtc = DateTime.UtcNow;
-            UpdateStatus status = await UpdateChecker.CheckAsync();
+            UpdateStatus status = await UpdateChecker.CheckAsync(Program.ServerUrl);
             if (!AdoptUpdateStatus(status))
             {
                 return;
@@ -1547,7 +1547,7 @@ namespace fs_tracker_neo
             try
             {
                 _lastUpdateCheckUtc = DateTime.UtcNow;
-                status = await UpdateChecker.CheckAsync();
+                status = await UpdateChecker.CheckAsync(Program.ServerUrl);
             }
             finally
             {
@@ -1642,7 +1642,7 @@ namespace fs_tracker_neo
             string url = _update != null ? _update.PageUrl : null;
             if (string.IsNullOrEmpty(url))
             {
-                url = "https://flightlog.example/download-windows-client/";
+                url = "https://skylog.example/download-windows-client/";
             }
             try
             {
