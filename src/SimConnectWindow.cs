@@ -4,7 +4,9 @@ using System.Windows.Forms;
 namespace fs_tracker_neo
 {
     // Gorunmez pencere: SimConnect veri hazir oldugunda buraya mesaj gonderir.
-    internal sealed class SimConnectWindow : NativeWindow, IDisposable
+    // A hidden Control rather than a bare NativeWindow: Mono cannot destroy a bare NativeWindow's
+    // handle, and Control.Dispose destroys this one.
+    internal sealed class SimConnectWindow : Control
     {
         private readonly Action _onMessage;
 
@@ -12,7 +14,8 @@ namespace fs_tracker_neo
         {
             _onMessage = onMessage;
             // Mono needs a caption to create the handle.
-            CreateHandle(new CreateParams { Caption = "FS Tracker SimConnect" });
+            Text = "FS Tracker SimConnect";
+            CreateHandle();
         }
 
         protected override void WndProc(ref Message m)
@@ -23,11 +26,6 @@ namespace fs_tracker_neo
                 return;
             }
             base.WndProc(ref m);
-        }
-
-        public void Dispose()
-        {
-            DestroyHandle();
         }
     }
 }
