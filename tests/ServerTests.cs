@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using fs_tracker_neo.Server;
 using Xunit;
 
@@ -7,32 +8,32 @@ namespace fs_tracker_neo.Tests
     public class ServerTests
     {
         [Fact]
-        public void UpdateCheckReportsNewerAndUnsupported()
+        public async Task UpdateCheckReportsNewerAndUnsupported()
         {
             using (FlightServerProcess server = new FlightServerProcess("--latest 9.1.0"))
             {
-                UpdateStatus status = UpdateChecker.CheckAsync(server.Url).Result;
+                UpdateStatus status = await UpdateChecker.CheckAsync(server.Url);
                 Assert.True(status.UpdateAvailable);
                 Assert.False(status.Unsupported);
                 Assert.Equal(new Version(9, 1, 0), status.Latest);
             }
             using (FlightServerProcess server = new FlightServerProcess("--latest 9.1.0 --min-supported 9.0"))
             {
-                Assert.True(UpdateChecker.CheckAsync(server.Url).Result.Unsupported);
+                Assert.True((await UpdateChecker.CheckAsync(server.Url)).Unsupported);
             }
         }
 
         [Fact]
-        public void UpdateCheckWithoutOfferOrServerGivesNull()
+        public async Task UpdateCheckWithoutOfferOrServerGivesNull()
         {
             string url;
             using (FlightServerProcess server = new FlightServerProcess(""))
             {
                 url = server.Url;
-                Assert.Null(UpdateChecker.CheckAsync(url).Result);
+                Assert.Null(await UpdateChecker.CheckAsync(url));
                 Assert.True(server.Printed("-> 200 {}"));
             }
-            Assert.Null(UpdateChecker.CheckAsync(url).Result);
+            Assert.Null(await UpdateChecker.CheckAsync(url));
         }
 
         [Fact]
