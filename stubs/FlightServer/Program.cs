@@ -2,7 +2,8 @@
 // HttpListener, bound to 127.0.0.1, written from what UpdateChecker and TelemetrySender send.
 //   GET /v1/client/version   the version offered by --latest / --min-supported ({} without --latest)
 //   WebSocket /ingest        TelemetrySender's protocol; accepts only the device key --token
-// Prints every message it receives (<-) and sends (->), one line each.
+// Prints every message it receives (<-) and sends (->), one line each. Flights are kept in
+// <temp>/fstracker-flightserver-PORT/, so a flight left open survives a restart of the stand-in.
 using System.Net;
 using System.Net.WebSockets;
 using System.Text;
@@ -16,8 +17,11 @@ string token = Arg("--token");
 string latest = Arg("--latest");
 string minSupported = Arg("--min-supported");
 var gate = new object();
-string openFlight = null;
-var flights = new Dictionary<string, List<string>>();
+// Flights are stored on disk, one file of messages each, so an open flight outlives a restart.
+string store = Path.Combine(Path.GetTempPath(), $"fstracker-flightserver-{port}");
+string openFile = Path.Combine(store, "open");
+Directory.CreateDirectory(store);
+string openFlight = File.Exists(openFile) ? File.ReadAllText(openFile) : null;
 
 var listener = new HttpListener();
 listener.Prefixes.Add($"http://127.0.0.1:{port}/");
@@ -118,19 +122,21 @@ JsonNode Handle(string msg)
         if (t == "start")
         {
             openFlight = Guid.NewGuid().ToString("N");
-            flights[openFlight] = new List<string> { msg };
+            File.WriteAllText(openFile, openFlight);
+            File.WriteAllText(Path.Combine(store, openFlight), msg + "\n");
             return new JsonObject { ["t"] = "started", ["flightId"] = openFlight };
         }
         if (t != "pos" && t != "batch" && t != "event" && t != "end")
             return Error("unknown_type", "Bilinmeyen ileti: " + t);
         if (openFlight == null)
             return Error("no_flight", "Açık uçuş yok");
-        flights[openFlight].Add(msg);
+        File.AppendAllText(Path.Combine(store, openFlight), msg + "\n");
         if (t != "end")
             return new JsonObject { ["t"] = "ack", ["seq"] = seq };
         string ended = openFlight;
         openFlight = null;
-        return new JsonObject { ["t"] = "ended", ["flightId"] = ended, ["messages"] = flights[ended].Count };
+        File.Delete(openFile);
+        return new JsonObject { ["t"] = "ended", ["flightId"] = ended, ["messages"] = File.ReadAllLines(Path.Combine(store, ended)).Length };
     }
 }
 
