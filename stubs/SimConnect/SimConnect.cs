@@ -220,7 +220,7 @@ namespace Microsoft.FlightSimulator.SimConnect
             if (def.Struct == typeof(double))
             {
                 double d;
-                if (!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
+                if (!IsNumber(text, out d))
                     return false;
                 value = d;
                 return true;
