@@ -168,7 +168,7 @@ namespace fs_tracker_neo
             string packageId = Path.GetFileName(packageDir);
             // A plain substring test, so any path segment beginning with "Community" marks the
             // package as community content.
-            bool community = packageDir.IndexOf("\\Community", StringComparison.OrdinalIgnoreCase) >= 0;
+            bool community = packageDir.IndexOf(Path.DirectorySeparatorChar + "Community", StringComparison.OrdinalIgnoreCase) >= 0;
             // Bazı paketler livery'leri alt dizinlere koyar; AllDirectories tek geçişle alır.
             string[] files;
             try { files = Directory.GetFiles(airplanes, "aircraft.cfg", SearchOption.AllDirectories); }

@@ -35,6 +35,7 @@ namespace fs_tracker_neo.Tests
                 Assert.Equal("C172", a.Icao);
                 Assert.Equal("Acme", a.Publisher);
                 Assert.Equal(2, a.Liveries);
+                Assert.Equal("Community", a.Source);
                 Assert.Equal("MSFS 2020: 1 uçak", note);
             }
             finally
