@@ -160,6 +160,12 @@ namespace fs_tracker_neo
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
+            // Mono raises Load again whenever the handle is re-created (ShowInTaskbar does that);
+            // the setup below runs once.
+            if (_simWindow != null)
+            {
+                return;
+            }
             DiagLog.Write("uygulama basladi -- surum " + UpdateChecker.CurrentDisplay +
                           ", SimConnect " + Program.EditionName(Program.Edition) +
                           (Program.EditionWasDetected ? " (calisan simulatorden)" : " (VARSAYILAN, simulator yok)") +
@@ -217,6 +223,7 @@ namespace fs_tracker_neo
                 }
             }
             base.OnFormClosing(e);
+        }
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)

@@ -40,7 +40,15 @@ namespace fs_tracker_neo
             AppDomain.CurrentDomain.AssemblyResolve += ResolveSimConnect;
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            return new Form1();
+            Form1 form = new Form1();
+            if (StartMinimized)
+            {
+                // Set before the first handle: Mono re-creates the handle when ShowInTaskbar
+                // changes later and hangs while the window is still being mapped.
+                form.ShowInTaskbar = false;
+                form.WindowState = FormWindowState.Minimized;
+            }
+            return form;
         }
 
         private static Assembly ResolveSimConnect(object sender, ResolveEventArgs e)
