@@ -223,7 +223,13 @@ namespace fs_tracker_neo
                 }
             }
             base.OnFormClosing(e);
-        }
+            // Mono's Application.Exit (and so Restart) skips FormClosed, and its NotifyIcon is not
+            // disposed with the container; a tray icon still shown then keeps the exiting process
+            // spinning in its finalizer, so it is hidden as soon as the close goes ahead.
+            if (!e.Cancel)
+            {
+                trayIcon.Visible = false;
+            }
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)
