@@ -41,13 +41,9 @@ namespace fs_tracker_neo
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             Form1 form = new Form1();
-            if (StartMinimized)
-            {
-                // Set before the first handle: Mono re-creates the handle when ShowInTaskbar
-                // changes later and hangs while the window is still being mapped.
-                form.ShowInTaskbar = false;
-                form.WindowState = FormWindowState.Minimized;
-            }
+            // Set before the first handle: Mono re-creates the handle when ShowInTaskbar changes
+            // later, and hangs while the window is still being mapped.
+            form.ShowInTaskbar = !StartMinimized;
             return form;
         }
 
