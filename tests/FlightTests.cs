@@ -126,5 +126,21 @@ namespace fs_tracker_neo.Tests
                 Assert.True(server.Printed("\"reason\":\"engines_off\""));
             }
         }
+
+        [Fact]
+        public void FlightBegunAndEndedBeforeTheLinkIsUpStillLandsInOrder()
+        {
+            using (FlightServerProcess server = new FlightServerProcess("--token good-key"))
+            using (TelemetrySender sender = new TelemetrySender(server.Url, "good-key"))
+            {
+                sender.BeginFlight(new System.Collections.Generic.Dictionary<string, object>());
+                sender.SendPosition(new double[] { 0, 41.2753, 28.7519 });
+                sender.EndFlight("engines_off");
+                sender.Start();
+
+                Assert.True(Wait.Until(() => sender.EndedCount == 1));
+                Assert.True(server.Printed("\"t\":\"ended\"") && server.Printed("\"messages\":3"));
+            }
+        }
     }
 }

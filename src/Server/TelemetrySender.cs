@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Net.WebSockets;
 using System.Text;
 using System.Threading;
@@ -90,10 +91,12 @@ namespace fs_tracker_neo.Server
             lock (_gate)
             {
                 // Clearing the window and both counters under the lock keeps old-flight samples
-                // out of the new flight's replay and restarts seq at 1.
+                // out of the new flight's replay and restarts seq at 1. Until "started" names the
+                // new flight, a late ack or "ended" belongs to the old one and is ignored.
                 _unacked.Clear();
                 _seq = 0;
                 _ackedSeq = 0;
+                FlightId = null;
             }
             Enqueue(_json.Serialize(new Dictionary<string, object>
             {
@@ -211,13 +214,19 @@ namespace fs_tracker_neo.Server
                 _retry = MinRetry;
                 State = ServerLinkState.Connected;
 
-                // Commands queued while the link was down are dropped; the
-                // buffered samples are replayed below instead.
+                // Start, event and end messages queued while the link was down still go; stale pos
+                // and batch messages are dropped, as the buffered samples are replayed below
+                // instead. The replay goes right after the last start, ahead of the events and end
+                // of the flight the samples belong to.
+                string[] held;
+                int split;
                 lock (_gate)
                 {
-                    // Any start, event or end queued during the outage is discarded here; only
-                    // position samples survive a reconnect, through the replay window.
+                    held = _commands.Where(c => !c.StartsWith("{\"t\":\"pos\"", StringComparison.Ordinal)
+                                             && !c.StartsWith("{\"t\":\"batch\"", StringComparison.Ordinal)).ToArray();
                     _commands.Clear();
+                    split = System.Array.FindLastIndex(held, c => c.StartsWith("{\"t\":\"start\"", StringComparison.Ordinal)) + 1;
+                    foreach (string c in held.Take(split)) _commands.Enqueue(c);
                 }
                 _linkOpen = true;
                 Raise();
@@ -228,6 +237,7 @@ namespace fs_tracker_neo.Server
 
                 // Everything unacked, now.
                 ReplayBuffer();
+                foreach (string c in held.Skip(split)) Enqueue(c);
 
                 while (ws.State == WebSocketState.Open && !ct.IsCancellationRequested)
                 {
@@ -332,8 +342,8 @@ namespace fs_tracker_neo.Server
                         long acked = Convert.ToInt64(o, CultureInfo.InvariantCulture);
                         // Acks at or below the highest already seen are ignored, so a late or
                         // duplicate ack never shrinks the window twice or moves the mark
-                        // backwards.
-                        if (acked > _ackedSeq)
+                        // backwards; so are acks before the current flight's "started".
+                        if (acked > _ackedSeq && FlightId != null)
                         {
                             _ackedSeq = acked;
                             // Removes every buffered sample up to and including the acked seq,
@@ -345,10 +355,10 @@ namespace fs_tracker_neo.Server
 
                 case "ended":
                     Interlocked.Increment(ref _endedCount);
-                    FlightId = null;
                     // Whatever is still unacked cannot land anywhere once the
-                    // flight is gone.
-                    lock (_gate) _unacked.Clear();
+                    // flight is gone; a new flight's window is kept.
+                    if (FlightId != null) lock (_gate) _unacked.Clear();
+                    FlightId = null;
                     Raise();
                     break;
 
