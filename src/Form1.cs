@@ -1460,12 +1460,13 @@ namespace fs_tracker_neo
             trayIcon.Visible = true;
 
             // Started minimised means the window goes straight to the tray without showing in the
-            // taskbar.
+            // taskbar. Load runs inside the first Show, which would undo a Hide made here, so the
+            // Hide is posted to run after it.
             if (Program.StartMinimized)
             {
                 WindowState = FormWindowState.Minimized;
                 ShowInTaskbar = false;
-                Hide();
+                BeginInvoke(new Action(Hide));
             }
         }
 
