@@ -336,7 +336,7 @@ namespace fs_tracker_neo
             return new CfgRecord
             {
                 Folder = AirplaneFolder(file, airplanes), Parent = parent, Name = name,
-                NameFromIcao = manufacturer != null || model != null, Icao = covered,
+                NameFromIcao = model != null, Icao = covered,
                 Publisher = created ?? PublisherFromId(packageId), PackageId = packageId, Community = community,
                 Titles = titles,
             };
