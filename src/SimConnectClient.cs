@@ -26,7 +26,7 @@ namespace fs_tracker_neo
         /// </summary>
         private const int AircraftLoadedRequest = 100000;
         private const int SimStateRequest = 100001;
-        private const int EnumerateInputEventsRequest = 100001;
+        private const int EnumerateInputEventsRequest = 100002;
         /// <summary>
         /// Per-event value requests use this base plus the event's list position. For example, the
         /// fourth event uses 200003. This keeps them apart from catalog and fixed request ids.
