@@ -999,7 +999,7 @@ namespace fs_tracker_neo
 
         private int EffectivePayloadCount()
         {
-            return Clamp(SimVarCatalog.PayloadStationCount, 8);
+            return Clamp(SimVarCatalog.PayloadStationCount, SimVarCatalog.MaxPayloadStations);
         }
 
         /// <summary>
@@ -1113,7 +1113,7 @@ namespace fs_tracker_neo
         }
 
         // Her ~1 dakikada bir canlilik satiri (tanilama kaydi).
-        private void Heartbeat(int uiIdle, int upIdle, bool hasUploader)
+        private void Heartbeat(int uiIdle, int uploadIdle, bool hasUploader)
         {
             // With a 15 s period and every 4th tick, this logs once per minute.
             if (++_watchdogTicks % HeartbeatEveryTicks != 0)
@@ -1129,7 +1129,7 @@ namespace fs_tracker_neo
             DiagLog.Write(string.Format(CultureInfo.InvariantCulture,
                 "durum: sim={0} gonderici={1} ui={2}ms gonderim={3}ms",
                 sim, hasUploader ? "kurulu" : "YOK",
-                uiIdle, hasUploader ? upIdle : -1));
+                uiIdle, hasUploader ? uploadIdle : -1));
         }
 
         private void RestartTimers()
@@ -1199,8 +1199,8 @@ namespace fs_tracker_neo
             }
         }
 
-        // Yanlış SimConnect kitimen: simulator varmış, fakat bu surum oynanacak
-        // olanı bu oturumda yküledi -- dogru sete gecmek için yeniden başlat.
+        // Yanlış SimConnect kiti: çalışan simulator başka sürüm, fakat bu oturum
+        // öteki sürümün setini yükledi -- dogru sete gecmek için yeniden başlat.
         // Donguyu onlemek için bir oturum bir kez; ucus kaydi suruyorsa dokunulmuyor.
         private void MaybeRestartForEdition(SimEdition running)
         {
@@ -1789,7 +1789,7 @@ namespace fs_tracker_neo
             layoutRoot.TabIndex = 0;
 
             // pnlHeader
-            pnlHeader.BackColor = Color.FromArgb(18, 21, 27);
+            pnlHeader.BackColor = HeaderBack;
             pnlHeader.Controls.Add(lblAircraftSub);
             pnlHeader.Controls.Add(lblAircraft);
             pnlHeader.Dock = DockStyle.Fill;
@@ -1818,7 +1818,7 @@ namespace fs_tracker_neo
             lblAircraftSub.TabIndex = 1;
 
             // pnlGauges
-            pnlGauges.BackColor = Color.FromArgb(28, 32, 40);
+            pnlGauges.BackColor = GaugeBack;
             pnlGauges.Dock = DockStyle.Fill;
             pnlGauges.Location = new Point(0, 54);
             pnlGauges.Margin = new Padding(0);
