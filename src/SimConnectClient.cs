@@ -124,10 +124,10 @@ namespace fs_tracker_neo
                     return true;
 
                 // Give the pending handshake its full wait before abandoning the object.
-                if (System.DateTime.UtcNow - _createdUtc < _handshakeWait)
+                if (DateTime.UtcNow - _createdUtc < _handshakeWait)
                     return true;
 
-                System.TimeSpan abandoned = _handshakeWait;
+                TimeSpan abandoned = _handshakeWait;
                 _handshakeFailures++;
                 _handshakeWait = Widen(_handshakeWait);
                 // Logs on the first failure and whenever the wait grew. Once the wait is held at
@@ -142,7 +142,7 @@ namespace fs_tracker_neo
 
             // Throttles retries after a non-COM failure to one every 30 seconds. COM failures
             // never set IsFatal, so they retry on every call.
-            if (IsFatal && System.DateTime.UtcNow - _fatalAtUtc < FatalRetryEvery)
+            if (IsFatal && DateTime.UtcNow - _fatalAtUtc < FatalRetryEvery)
                 return false;
 
             try
@@ -160,7 +160,7 @@ namespace fs_tracker_neo
             catch (Exception ex)
             {
                 _sim = null;
-                _fatalAtUtc = System.DateTime.UtcNow;
+                _fatalAtUtc = DateTime.UtcNow;
                 _fatalCount++;
                 LastError = ex.Message;
                 // Only the first three consecutive fatal failures are logged, so a persistent
@@ -184,7 +184,7 @@ namespace fs_tracker_neo
             // The handshake clock starts here; TryConnect measures the pending wait from this
             // moment.
             _open = false;
-            _createdUtc = System.DateTime.UtcNow;
+            _createdUtc = DateTime.UtcNow;
             _sim.OnRecvOpen += OnOpen;
             _sim.OnRecvQuit += OnQuit;
             _sim.OnRecvException += OnException;
@@ -200,18 +200,18 @@ namespace fs_tracker_neo
         }
 
         // Doubles until the cap, saturating rather than walking through negatives.
-        private static System.TimeSpan Widen(System.TimeSpan wait)
+        private static TimeSpan Widen(TimeSpan wait)
         {
             // Once the doubled tick count reaches the cap, the cap is returned, so the wait never
             // goes above 60 seconds.
             long next = wait.Ticks * 2;
-            return next < HandshakeWaitMax.Ticks ? System.TimeSpan.FromTicks(next) : HandshakeWaitMax;
+            return next < HandshakeWaitMax.Ticks ? TimeSpan.FromTicks(next) : HandshakeWaitMax;
         }
 
-        private static string Secs(System.TimeSpan t)
+        private static string Secs(TimeSpan t)
         {
             // Truncates to whole seconds for the log; 15.9 seconds prints as 15.
-            return ((int)t.TotalSeconds).ToString(System.Globalization.CultureInfo.InvariantCulture);
+            return ((int)t.TotalSeconds).ToString(CultureInfo.InvariantCulture);
         }
 
         // Called once a handshake succeeds or no simulator is listening at all.
@@ -346,7 +346,7 @@ namespace fs_tracker_neo
             // was showing.
             EventHandler loaded = InputEventsReloaded;
             if (loaded != null)
-                loaded(this, System.EventArgs.Empty);
+                loaded(this, EventArgs.Empty);
         }
 
         private void OnGetInputEvent(SimConnect sender, SIMCONNECT_RECV_GET_INPUT_EVENT data)
@@ -498,11 +498,11 @@ namespace fs_tracker_neo
                         ? SIMCONNECT_PERIOD.SIM_FRAME
                         : SIMCONNECT_PERIOD.SECOND;
 
-                    uint startFlags = v.Rate == UpdateRate.Fast ? FastFrameSkip : 0;
+                    uint interval = v.Rate == UpdateRate.Fast ? FastFrameSkip : 0;
 
                     _sim.RequestDataOnSimObject((REQ)v.Index, (DEF)v.Index,
                         SimConnect.SIMCONNECT_OBJECT_ID_USER, period,
-                        SIMCONNECT_DATA_REQUEST_FLAG.DEFAULT, 0, startFlags, 0);
+                        SIMCONNECT_DATA_REQUEST_FLAG.DEFAULT, 0, interval, 0);
                     Track(v);
                 }
                 catch (COMException ex)
