@@ -300,7 +300,7 @@ namespace fs_tracker_neo
 
         private static CfgRecord ReadCfg(string file, string airplanes, string packageId, bool community)
         {
-            string manufacturer = null, model = null, covered = null, created = null, title = null;
+            string manufacturer = null, model = null, typeDesignator = null, createdBy = null, title = null;
             string parent = null;
             int titles = 0;
             try
@@ -320,8 +320,8 @@ namespace fs_tracker_neo
                     // behave as if missing.
                     if (key.Equals("icao_manufacturer", StringComparison.OrdinalIgnoreCase)) manufacturer = Pretty(value);
                     else if (key.Equals("icao_model", StringComparison.OrdinalIgnoreCase)) model = Pretty(value);
-                    else if (key.Equals("icao_type_designator", StringComparison.OrdinalIgnoreCase)) covered = value;
-                    else if (key.Equals("ui_createdby", StringComparison.OrdinalIgnoreCase)) created = Pretty(value);
+                    else if (key.Equals("icao_type_designator", StringComparison.OrdinalIgnoreCase)) typeDesignator = value;
+                    else if (key.Equals("ui_createdby", StringComparison.OrdinalIgnoreCase)) createdBy = Pretty(value);
                     else if (key.Equals("base_container", StringComparison.OrdinalIgnoreCase)) parent = LastSegment(value);
                     else if (key.Equals("title", StringComparison.OrdinalIgnoreCase)) { titles++; if (title == null) title = Pretty(value); }
                 }
@@ -336,8 +336,8 @@ namespace fs_tracker_neo
             return new CfgRecord
             {
                 Folder = AirplaneFolder(file, airplanes), Parent = parent, Name = name,
-                NameFromIcao = model != null, Icao = covered,
-                Publisher = created ?? PublisherFromId(packageId), PackageId = packageId, Community = community,
+                NameFromIcao = model != null, Icao = typeDesignator,
+                Publisher = createdBy ?? PublisherFromId(packageId), PackageId = packageId, Community = community,
                 Titles = titles,
             };
         }
