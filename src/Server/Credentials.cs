@@ -11,7 +11,7 @@ namespace fs_tracker_neo.Server
     /// </summary>
     internal static class Credentials
     {
-        static string File_
+        static string FilePath
         {
             get
             {
@@ -23,16 +23,16 @@ namespace fs_tracker_neo.Server
 
         public static bool HasToken
         {
-            get { try { return File.Exists(File_); } catch (Exception) { return false; } }
+            get { try { return File.Exists(FilePath); } catch (Exception) { return false; } }
         }
 
         public static void Save(string token)
         {
             try
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(File_));
+                Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
                 byte[] data = ProtectedData.Protect(Encoding.UTF8.GetBytes(token), null, DataProtectionScope.CurrentUser);
-                File.WriteAllBytes(File_, data);
+                File.WriteAllBytes(FilePath, data);
             }
             catch (Exception) { }
         }
@@ -42,8 +42,8 @@ namespace fs_tracker_neo.Server
         {
             try
             {
-                if (!File.Exists(File_)) return null;
-                byte[] data = ProtectedData.Unprotect(File.ReadAllBytes(File_), null, DataProtectionScope.CurrentUser);
+                if (!File.Exists(FilePath)) return null;
+                byte[] data = ProtectedData.Unprotect(File.ReadAllBytes(FilePath), null, DataProtectionScope.CurrentUser);
                 return Encoding.UTF8.GetString(data);
             }
             catch (Exception) { return null; }
@@ -51,7 +51,7 @@ namespace fs_tracker_neo.Server
 
         public static void Clear()
         {
-            try { File.Delete(File_); }
+            try { File.Delete(FilePath); }
             catch (Exception) { }
         }
     }

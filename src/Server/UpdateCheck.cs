@@ -157,7 +157,7 @@ namespace fs_tracker_neo.Server
     /// </summary>
     internal static class UpdatePrefs
     {
-        static string File_
+        static string FilePath
         {
             get
             {
@@ -174,8 +174,8 @@ namespace fs_tracker_neo.Server
             {
                 try
                 {
-                    if (!File.Exists(File_)) return null;
-                    string s = File.ReadAllText(File_, Encoding.UTF8).Trim();
+                    if (!File.Exists(FilePath)) return null;
+                    string s = File.ReadAllText(FilePath, Encoding.UTF8).Trim();
                     // A file holding only whitespace counts as no dismissal.
                     return s.Length > 0 ? s : null;
                 }
@@ -185,9 +185,9 @@ namespace fs_tracker_neo.Server
             {
                 try
                 {
-                    Directory.CreateDirectory(Path.GetDirectoryName(File_));
+                    Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
                     // A null value writes an empty file, which the getter reads back as null.
-                    File.WriteAllText(File_, value ?? string.Empty, Encoding.UTF8);
+                    File.WriteAllText(FilePath, value ?? string.Empty, Encoding.UTF8);
                 }
                 catch (Exception) { /* persisting the dismissal is optional */ }
             }
